@@ -1,0 +1,10 @@
+namespace Adav2.Interop
+{
+
+    class File
+    {
+        public File()
+        {
+        }
+    }
+}
