@@ -61,9 +61,9 @@ namespace Adav2.Interop
             {
                 int result;
 
-                result = ADAV_ProjectSetWriteOpenTray(project.ADAVProjectObject, value ? 1 : 0);
+                result = ADAV_ProjectSetWriteOpenTray(project.ADAVProjectObject, value ? (int)Types.OpenTray.YES : (int)Types.OpenTray.NO);
 
-                if (result != (int)Types.OpenTray.YES)
+                if (result != (int)Types.Bool.TRUE)
                 {
                     throw new ADAVException();
                 }

@@ -25,7 +25,7 @@ namespace Adav2.Interop
             {
                 l.Add(dArr[0]);
                 Int64 next = p.ToInt64();
-                next += 8;
+                next += sizeof(double);
                 p = new IntPtr(next);
                 Marshal.Copy(p, dArr, 0, 1);
 
