@@ -188,11 +188,7 @@ namespace Adav2.Interop
 
             p = ADAV_DriveGetReadSpeedList(adavDrive, (int)mediumType, (int)speedUnits);
 
-            System.Collections.Generic.List<double> dl = new System.Collections.Generic.List<double>();
-
-            dl = Utils.GetDoublesFromIntPtr(p);
-
-            return dl.AsReadOnly();
+            return Utils.GetDoublesFromIntPtr(p).AsReadOnly();
         }
 
         public IntPtr ADAVDriveObject
@@ -221,11 +217,7 @@ namespace Adav2.Interop
 
         public override string ToString()
         {
-            string s;
-
-            s = "[" + Path + "] " + Name + " (" + Revision + ")";
-
-            return s;
+            return "[" + Path + "] " + Name + " (" + Revision + ")";
         }
 
         #region IMPLEMENTATION OF ICLONABLE

@@ -1,5 +1,3 @@
-using Adav2.Interop;
-
 namespace Adav2.Interop
 {
     public class EmptyDisc : Disc

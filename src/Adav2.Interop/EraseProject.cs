@@ -11,8 +11,7 @@ namespace Adav2.Interop
 
         public EraseProject() : base(ADAV_CreateEraseProject(ADAV.ADAVObject))
         {
-	        IntPtr adavDriveObject;
-	        adavDriveObject = ProjectBase.ADAV_ProjectGetVirtualDisc(ADAVProjectObject);
+	        ProjectBase.ADAV_ProjectGetVirtualDisc(ADAVProjectObject);
         }
     }
 }

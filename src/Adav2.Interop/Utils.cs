@@ -10,8 +10,7 @@ namespace Adav2.Interop
 
         public static string GetStringFromIntPtr(IntPtr p)
         {
-            string s = Marshal.PtrToStringUni(p);
-            return s;
+            return Marshal.PtrToStringUni(p);
         }
         public static List<double> GetDoublesFromIntPtr(IntPtr p)
         {

@@ -134,7 +134,7 @@ namespace Amf2_Mediainfo.Interop
         /// </summary>
         /// <value>The name of the album.</value>
         public string AlbumName {
-            get { return Amf2_Mediainfo.Interop.Constants.Converter.ToPeruString(amf2_mediainfo_mediafile_getAlbumName(Instance)); }
+            get { return Constants.Converter.ToPeruString(amf2_mediainfo_mediafile_getAlbumName(Instance)); }
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace Amf2_Mediainfo.Interop
         /// </summary>
         /// <value>The name of the artist.</value>
         public string ArtistName {
-            get { return Amf2_Mediainfo.Interop.Constants.Converter.ToPeruString(amf2_mediainfo_mediafile_getArtistName(Instance)); }
+            get { return Constants.Converter.ToPeruString(amf2_mediainfo_mediafile_getArtistName(Instance)); }
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace Amf2_Mediainfo.Interop
         /// </summary>
         /// <value>The track position.</value>
         public string TrackPosition {
-            get { return Amf2_Mediainfo.Interop.Constants.Converter.ToPeruString (amf2_mediainfo_mediafile_getTrackPosition (Instance)); }
+            get { return Constants.Converter.ToPeruString (amf2_mediainfo_mediafile_getTrackPosition (Instance)); }
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace Amf2_Mediainfo.Interop
         /// </summary>
         /// <value>The name of the track.</value>
         public string TrackName {
-            get { return Amf2_Mediainfo.Interop.Constants.Converter.ToPeruString (amf2_mediainfo_mediafile_getTrackName (Instance)); }
+            get { return Constants.Converter.ToPeruString (amf2_mediainfo_mediafile_getTrackName (Instance)); }
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace Amf2_Mediainfo.Interop
         /// </summary>
         /// <value>The genre.</value>
         public string Genre {
-            get { return Amf2_Mediainfo.Interop.Constants.Converter.ToPeruString (amf2_mediainfo_mediafile_getGenre (Instance)); }
+            get { return Constants.Converter.ToPeruString (amf2_mediainfo_mediafile_getGenre (Instance)); }
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace Amf2_Mediainfo.Interop
         /// </summary>
         /// <value>The date of the recording.</value>
         public string RecordedDate {
-            get { return Amf2_Mediainfo.Interop.Constants.Converter.ToPeruString (amf2_mediainfo_mediafile_getRecordedDate (Instance)); }
+            get { return Constants.Converter.ToPeruString (amf2_mediainfo_mediafile_getRecordedDate (Instance)); }
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace Amf2_Mediainfo.Interop
         /// </summary>
         /// <value>The common file extension.</value>
         public string CommonFileExtension {
-            get { return Amf2_Mediainfo.Interop.Constants.Converter.ToPeruString (amf2_mediainfo_mediafile_getCommonFileExtension (Instance)); }
+            get { return Constants.Converter.ToPeruString (amf2_mediainfo_mediafile_getCommonFileExtension (Instance)); }
         }
 
         /// <summary>
